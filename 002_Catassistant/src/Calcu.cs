@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace Cat_assistant
+{
+    class Calcu
+    {
+       
+    }
+}
