@@ -92,16 +92,16 @@ namespace Cat_assistant {
                         configRemote = configRemotes[i];
                     }
                 }
-                if (configRemote.type_ == Cat_assistant.Model.webType.NO_PROXY) {
+                if (configRemote.type_ == Model.webType.none) {
                     return;
-                } else if (configRemote.type_ == Cat_assistant.Model.webType.USER_CUSTOM) {
+                } else if (configRemote.type_ == Model.webType.http) {
                     System.Net.WebProxy proxy = new System.Net.WebProxy(configRemote.address, Convert.ToInt32(configRemote.port));
                     proxy.Credentials = new System.Net.NetworkCredential(configRemote.userName, configRemote.passWord);
                     Utility.Util.wp = proxy;
                     return;
-                } else if (configRemote.type_ == Cat_assistant.Model.webType.OTHER_PROXY) {
+                } else if (configRemote.type_ == Model.webType.sockts5) {
                     return;
-                } else if (configRemote.type_ == Cat_assistant.Model.webType.SYS_PROXY) {
+                } else if (configRemote.type_ == Model.webType.ie) {
                     Utility.Util.wp = System.Net.WebRequest.GetSystemWebProxy();
                 }
             } catch (Exception ex) {
@@ -383,9 +383,9 @@ namespace Cat_assistant {
 
         private Hashtable usersHash = null;
 
-        private Cat_assistant.Model.User[] users2 = null;
+        private Model.User[] users2 = null;
 
-        public Cat_assistant.Model.ConfigRemote remote = null;
+        public Model.ConfigRemote remote = null;
 
         public int num = 0;
         private void Window_Activated(object sender, EventArgs e) {
@@ -406,7 +406,7 @@ namespace Cat_assistant {
 
         private delegate void OneArgDelegate(string arg1);
         private delegate void TwoArgDelegate(string arg1, string arg2);
-        private delegate void LoginOver(Cat_assistant.Model.User arg);
+        private delegate void LoginOver(Model.User arg);
         private delegate void NoArgDelegate();
         private const string savePwdString = "**********";
 

@@ -346,7 +346,7 @@ namespace Cat_assistant
         {
             Boolean restart = false;
             Model.ConfigRemote row = (Model.ConfigRemote)comboBoxDL.SelectedItem;
-            if (row.type_ == Model.webType.dns || row.type_ == Model.webType.ip)
+            if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 if (textBoxAddress.Text == "")
                 {
@@ -363,7 +363,7 @@ namespace Cat_assistant
             {
                 restart = true;
             }
-            if (row.type_ == Model.webType.dns || row.type_ == Model.webType.ip)
+            if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 row.address = textBoxAddress.Text;
                 row.port = textBoxPort.Text;
@@ -399,7 +399,7 @@ namespace Cat_assistant
         {
             Boolean restart = false;
             Model.ConfigRemote row = (Model.ConfigRemote)comboBoxDL.SelectedItem;
-            if (row.type_ == Model.webType.dns || row.type_ == Model.webType.ip)
+            if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 if (textBoxAddress.Text == "")
                 {
@@ -416,7 +416,7 @@ namespace Cat_assistant
             {
                 restart = true;
             }
-            if (row.type_ == Model.webType.dns || row.type_ == Model.webType.ip)
+            if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 row.address = textBoxAddress.Text;
                 row.port = textBoxPort.Text;

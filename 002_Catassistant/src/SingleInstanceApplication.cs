@@ -27,4 +27,30 @@ namespace Cat_assistant
             MessageBox.Show("只允许一个用户登录");
         }
     }
+
+    /// <summary>
+    /// 单实例启动：the first start runs SingleInstanceApplication, a later start activates it.
+    /// </summary>
+    public class SingleInstanceManager : WindowsFormsApplicationBase
+    {
+        private SingleInstanceApplication app;
+
+        public SingleInstanceManager()
+        {
+            this.IsSingleInstance = true;
+        }
+
+        protected override bool OnStartup(Microsoft.VisualBasic.ApplicationServices.StartupEventArgs e)
+        {
+            app = new SingleInstanceApplication();
+            app.Run();
+            return false;
+        }
+
+        protected override void OnStartupNextInstance(StartupNextInstanceEventArgs e)
+        {
+            base.OnStartupNextInstance(e);
+            app.Activate();
+        }
+    }
 }

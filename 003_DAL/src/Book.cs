@@ -19,7 +19,7 @@ namespace DAL
         /// <summary>
         /// 获取本地帐套列表
         /// </summary>
-        public ArrayList GetLocalBooksByUser(User user)
+        public ArrayList GetLocalBooksByUser(Model.User user)
         {
             // Books flagged as deleted are excluded. The default book comes first, then the others
             // in book_id order.
@@ -153,7 +153,7 @@ namespace DAL
         /// <summary>
         /// 清除某个租户所有本地数据帐套数据
         /// </summary>
-        public void ClearAll(User user)
+        public void ClearAll(Model.User user)
         {
             // Removes every book of the tenant, including the ones flagged as deleted, and leaves
             // other tenants untouched.

@@ -34,11 +34,11 @@ namespace DAL
                 // and 2 also read address, port, username and password, with NULL read as "".
                 if (dr["id"].ToString().Equals("0"))
                 {
-                    r.type_ = Model.webType.官方网站;
+                    r.type_ = Model.webType.none;
                 }
                 if (dr["id"].ToString().Equals("1"))
                 {
-                    r.type_ = Model.webType.电信专网;
+                    r.type_ = Model.webType.http;
                     r.address = dr["address"] == DBNull.Value ? "" : dr["address"].ToString();
                     r.port = dr["port"]  == DBNull.Value ? "" : dr["port"].ToString();
                     r.userName = dr["username"] == DBNull.Value ? "" : dr["username"].ToString();
@@ -46,7 +46,7 @@ namespace DAL
                 }
                 if (dr["id"].ToString().Equals("2"))
                 {
-                    r.type_ = Model.webType.移动专网;
+                    r.type_ = Model.webType.sockts5;
                     r.address = dr["address"] == DBNull.Value ? "" : dr["address"].ToString();
                     r.port = dr["port"] == DBNull.Value ? "" : dr["port"].ToString();
                     r.userName = dr["username"] == DBNull.Value ? "" : dr["username"].ToString();
@@ -54,7 +54,7 @@ namespace DAL
                 }
                 if (dr["id"].ToString().Equals("3"))
                 {
-                    r.type_ = Model.webType.仙居CA;
+                    r.type_ = Model.webType.ie;
                 }
                 // Every row must have an id that fits in a short, and a default column, or
                 // Convert.ToInt16 throws.
@@ -81,12 +81,12 @@ namespace DAL
             // stays default.
             string strSQL = string.Format("UPDATE remotes set[default]=0", r.id);
             SQLiteDBHelper.ExecuteNonQuery(strSQL);
-            if (r.type_ == Model.webType.官方网站)
+            if (r.type_ == Model.webType.none)
             {
                 string strSQLOP = string.Format("UPDATE remotes set [default] =1 where id={0}", r.id);
                 SQLiteDBHelper.ExecuteNonQuery(strSQLOP);
             }
-            if (r.type_ == Model.webType.电信专网)
+            if (r.type_ == Model.webType.http)
             {
                 // For the two private-network types the edited address, port and login are stored
                 // in the same statement that marks the row as default.
@@ -100,7 +100,7 @@ namespace DAL
                 };
                 SQLiteDBHelper.ExecuteNonQuery(strSQLOP, param);
             }
-            if (r.type_ == Model.webType.移动专网)
+            if (r.type_ == Model.webType.sockts5)
             {
                 string strSQLOP = "UPDATE remotes set address=@address,port=@port,username=@username,password=@password,[default] =1 where id=@id";
                 SQLiteParameter[] param = new SQLiteParameter[]{
@@ -112,7 +112,7 @@ namespace DAL
                 };
                 SQLiteDBHelper.ExecuteNonQuery(strSQLOP, param);
             }
-            if (r.type_ == Model.webType.仙居CA)
+            if (r.type_ == Model.webType.ie)
             {
                 // Always marks row 3, whatever r.id holds, since the statement carries no
                 // placeholder for it.

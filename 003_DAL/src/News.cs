@@ -18,7 +18,7 @@ namespace DAL
         /// <summary>
         /// 从服务器端获取所有的消息
         /// </summary>
-        public Model.News[] GetRemoteNews(User user, Model.News[] newss)
+        public Model.News[] GetRemoteNews(Model.User user, Model.News[] newss)
         {
             API_C api = new API_C();
             System.Text.StringBuilder xmlPara = new System.Text.StringBuilder();
@@ -49,7 +49,7 @@ namespace DAL
         /// <summary>
         /// 从本地获取消息
         /// </summary>
-        public Model.News[] GetLocalNews(User user)
+        public Model.News[] GetLocalNews(Model.User user)
         {
             // Newest messages come first. Returns null, not an empty array, when the tenant has no
             // news.
@@ -81,7 +81,7 @@ namespace DAL
             return null;
         }
 
-        public void Save(Model.News news, User user)
+        public void Save(Model.News news, Model.User user)
         {
             // Duplicates are detected by data_id, which holds the server news id. A message
             // already stored is left untouched.
@@ -108,7 +108,7 @@ namespace DAL
             }
         }
 
-        public void Scan(Model.News news,User user)
+        public void Scan(Model.News news,Model.User user)
         {
             // This matches on the local news_id, not the server id stored in data_id.
             string strSql = "UPDATE newss set scanned='1' where tenant_id=@tenant_id and news_id=@news_id";

@@ -19,7 +19,7 @@ namespace DAL
         /// <summary>
         /// 清除所有标签
         /// </summary>
-        public void ClearAll(User user,Model.Book book)
+        public void ClearAll(Model.User user,Model.Book book)
         {
             // Removes only the given tenant's tags for this one book. Other books of the same
             // tenant keep their tags.
@@ -33,7 +33,7 @@ namespace DAL
         /// <summary>
         /// 获取服务器端的标签
         /// </summary>
-        public Model.Tag[] GetRemoteAllTags(User user,Model.Book book)
+        public Model.Tag[] GetRemoteAllTags(Model.User user,Model.Book book)
         {
 
             API_C api = new API_C();
@@ -142,7 +142,7 @@ namespace DAL
             SQLiteDBHelper.ExecuteNonQuery(strSql, paras);
         }
 
-        public Model.Tag[] GetLocalAllTags(User user,Model.Book book)
+        public Model.Tag[] GetLocalAllTags(Model.User user,Model.Book book)
         {
             string strSql = "SELECT * FROM tags where tenant_id=@tenant_id and book_id=@book_id";
             SQLiteParameter[] paras ={
@@ -256,7 +256,7 @@ namespace DAL
         /// <summary>
         /// 数据上传
         /// </summary>
-        public bool Upload(User user,Model.Book book)
+        public bool Upload(Model.User user,Model.Book book)
         {
             //获取所有的凭据标签
             Model.Tag[] tags = GetLocalAllTags(user,book);
@@ -275,7 +275,7 @@ namespace DAL
         /// <summary>
         /// 在服务器端创建标签
         /// </summary>
-        public string RemoteAddTag(Model.Tag tag, User user,Model.Book book)
+        public string RemoteAddTag(Model.Tag tag, Model.User user,Model.Book book)
         {
             XmlDocument xmlDoc = new XmlDocument();
 
