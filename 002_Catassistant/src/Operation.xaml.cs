@@ -228,8 +228,8 @@ namespace Cat_assistant
             //时间
             JCDatetimePickerTradeTime.Value = DateTime.Now;
 
-            // Only receivable accounts are listed here. When there is exactly one, the picker and
-            // label are hidden and the initial selection is left to tabControl2_SelectionChanged.
+            // Only receivable accounts are listed here. When there is exactly one, it is selected
+            // and the picker and label are hidden.
             Model.Subject[] subjects4 = new DAL.Subject().GetSubjectType(user, book, "1", "1", null, Model.Const.ACCOUNT_RECEIVABLE);
             JCComboBoxAccountTo.ItemsSource = subjects4;
             JCComboBoxAccountTo.SelectedValuePath = "Subject_id";
@@ -237,6 +237,7 @@ namespace Cat_assistant
             // The null check covers a query that returns no array at all.
             if (subjects4 != null && subjects4.Length == 1)
             {
+                JCComboBoxAccountTo.SelectedIndex = 0;
                 JCComboBoxAccountTo.Visibility = System.Windows.Visibility.Hidden;
                 JCLabelAccountTo.Visibility = System.Windows.Visibility.Hidden;
             }
@@ -273,14 +274,15 @@ namespace Cat_assistant
             //时间
             JRDatetimePickerTradeTime.Value = DateTime.Now;
 
-            // Only payable accounts are listed here. When there is exactly one, the picker and
-            // label are hidden.
+            // Only payable accounts are listed here. When there is exactly one, it is selected
+            // and the picker and label are hidden.
             Model.Subject[] subjects3 = new DAL.Subject().GetSubjectType(user, book, "2", "1", null, Model.Const.ACCOUNT_PAYABLE);
             JRComboBoxAccountTo.ItemsSource = subjects3;
             JRComboBoxAccountTo.SelectedValuePath = "Subject_id";
             JRComboBoxAccountTo.DisplayMemberPath = "Subject_name";
             if (subjects3 != null && subjects3.Length == 1)
             {
+                JRComboBoxAccountTo.SelectedIndex = 0;
                 JRComboBoxAccountTo.Visibility = System.Windows.Visibility.Hidden;
                 JRLabelAccountTo.Visibility = System.Windows.Visibility.Hidden;
             }
@@ -1726,9 +1728,8 @@ namespace Cat_assistant
                     msg("保存成功");
                     tabQuary_Loaded(null, null);
                     tabControl1.SelectedIndex = 1;
-                    // Unlike the other save handlers, this one leaves the cancel and continue-save
-                    // buttons as they are.
                     initHQ();
+                    buttonCancelVisible(false, true);
                 }
             }
         }
