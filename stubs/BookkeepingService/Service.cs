@@ -80,9 +80,10 @@ namespace BookkeepingService
                         reply = Handle(context.Request);
                     }
                 }
-                catch (KeyNotFoundException)
+                catch (Exception ex)
                 {
-                    context.Response.StatusCode = 404;
+                    // An unknown endpoint, or a request that lacks a field or holds bad XML.
+                    context.Response.StatusCode = ex is KeyNotFoundException ? 404 : 400;
                     reply = "";
                 }
                 byte[] bytes = Encoding.UTF8.GetBytes(reply);
