@@ -339,7 +339,7 @@ namespace Cat_assistant
         }
 
         /// <summary>
-        /// Address and port are required only for the dns and ip types. A row with is_default 0 is
+        /// Address and port are required only for the http and sockts5 types. A row with is_default 0 is
         /// a switch away from the current default, so the user is told a restart is needed.
         /// </summary>
         private void buttonTab2SaveQuit_Click(object sender, RoutedEventArgs e)
