@@ -115,8 +115,8 @@ namespace BookkeepingService
                 case "qryNews": return QryNews(form.ContainsKey("newsIds") ? XElement.Parse(form["newsIds"]) : null);
             }
             XElement appAuth = XElement.Parse(form["appAuth"]);
-            XElement user;
-            if (!sessions.TryGetValue(appAuth.Child("sign"), out user) || user.Child("userId") != appAuth.Child("userId"))
+            XElement user = SessionUser(appAuth);
+            if (user == null)
             {
                 return Error(2, "请重新登录");
             }
@@ -269,14 +269,21 @@ namespace BookkeepingService
                 if (name == "file") file = content;
                 else fields[name] = Encoding.UTF8.GetString(content);
             }
-            XElement appAuth = XElement.Parse(fields["appAuth"]);
-            XElement user;
-            if (!sessions.TryGetValue(appAuth.Child("sign"), out user) || user.Child("userId") != appAuth.Child("userId"))
+            if (SessionUser(XElement.Parse(fields["appAuth"])) == null)
             {
                 return Error(2, "请重新登录");
             }
             images[fields["voucherId"]] = file;
             return Reply("upload", new XElement("voucherId", fields["voucherId"]), new XElement("fileName", fields["fileName"]));
+        }
+
+        /// <summary>
+        /// The user whose login issued the appAuth's sign, or null.
+        /// </summary>
+        private XElement SessionUser(XElement appAuth)
+        {
+            XElement user;
+            return sessions.TryGetValue(appAuth.Child("sign"), out user) && user.Child("userId") == appAuth.Child("userId") ? user : null;
         }
 
         private IEnumerable<XElement> OfBook(string list, string bookId)
