@@ -22,13 +22,12 @@ namespace Catassistant.Tests
         /// </summary>
         public static readonly string[] Names = { "", "收入", "支出", "转账", "借入", "借出", "收钱", "还钱" };
 
-        public readonly string Folder;
         public readonly Model.User User;
         public readonly Model.Book Book;
 
         public LocalBook()
         {
-            Folder = NewStore();
+            NewStore();
             User = new Model.User { Id = 1, TenantId = 1, Name = "demo", Password = Util.MD5("123456"), Pwd_length = 10, Nickname = "demo", LastLoginTime = DateTime.Now };
             new DAL.User().Save(User);
             Book = new Model.Book { book_id = 1, tenant_id = 1, book_name = "日常账本", is_def = 1, currencyid = 1, create_time = DateTime.Now, last_time = DateTime.Now };
