@@ -27,7 +27,7 @@ namespace Catassistant.Tests
         public void EachOfTheSevenEntryKindsIsRecordedAndListedInTheQueryTab()
         {
             LocalBook b = new LocalBook();
-            int expense = b.Record(Const.ACT_EXPENSE, LocalBook.Cash, LocalBook.Food, 30, Day.AddMinutes(1), "日常;旅行", 1);
+            int expense = b.Record(Const.ACT_EXPENSE, LocalBook.Cash, LocalBook.Food, 30, Day.AddMinutes(1), "日常;旅行;搬家", 1);
             b.Record(Const.ACT_INCOME, LocalBook.Card, LocalBook.Salary, 8000, Day.AddMinutes(2));
             b.Record(Const.ACT_TRANSFER, LocalBook.Card, LocalBook.Cash, 500, Day.AddMinutes(3));
             b.Record(Const.ACT_BORROW, LocalBook.Cash, LocalBook.Payable, 1000, Day.AddMinutes(4), payee: 1);
@@ -93,6 +93,9 @@ namespace Catassistant.Tests
             Assert.Equal(1, user.TenantId);
             Assert.Equal("demo", user.Nickname);
             Assert.Null(dal.Login("demo", Util.MD5("654321")));
+
+            SQLiteDBHelper.ExecuteNonQuery("UPDATE users SET pwd_length=NULL");
+            Assert.Throws<InvalidCastException>(() => dal.Login("demo", Util.MD5("123456")));
         }
 
         [Fact]
@@ -128,6 +131,11 @@ namespace Catassistant.Tests
             Assert.Equal(new[] { 3, 9, 7 }, new[] { Model.Config.remindTime, Model.Config.uploadTime, Model.Config.autoState });
             Assert.InRange(Model.Config.lastRemindTime, DateTime.Now.AddMinutes(-1), DateTime.Now);
             Assert.InRange(Model.Config.lastUploadTime, DateTime.Now.AddMinutes(-1), DateTime.Now);
+
+            File.Delete(Model.Config.path);
+            Assert.Throws<FileNotFoundException>(() => config.saveConfig());
+            Assert.Throws<FileNotFoundException>(() => config.saveRemindConfig());
+            Assert.Throws<FileNotFoundException>(() => config.saveUploadConfig());
         }
 
         [Fact]
@@ -195,6 +203,22 @@ namespace Catassistant.Tests
             Assert.Equal(LocalBook.InterestOut, payable.co_subject_id);
             Model.Subject receivable = subjects.GetSubjectType(b.User, b.Book, "1", "1", null, Const.ACCOUNT_RECEIVABLE).Single();
             Assert.Equal(LocalBook.InterestIn, receivable.co_subject_id);
+
+            Model.Subject[] accounts = subjects.GetAccountSubject(b.User, b.Book);
+            Assert.Equal(new[] { "现金", "银行卡", "应收款", "应付款" }, names(accounts));
+            Assert.Equal(Const.ACCOUNT_CARD, accounts[1].account.account_type);
+            Assert.Null(accounts[2].account);
+        }
+
+        [Fact]
+        public void AnEntryKeepsItsFieldsThroughTheXmlOfTheSync()
+        {
+            DAL.Entry dal = new DAL.Entry();
+            Model.Entry e = new Model.Entry { entry_id = 5, voucher_id = 4, sign = "1", drcr = Const.DEBIT, entry_no = "0", entry_type = "0", currency_id = "1", deleted = "0", paid_status = "1", data_id = 9, amount = 12.5 };
+            Model.Entry back = dal.ConvertObject(dal.ConvertXml(e, true));
+            Assert.Equal(new object[] { 5, "1", 9, 12.5 }, new object[] { back.entry_id, back.paid_status, back.data_id, back.amount });
+            e.paid_status = null;
+            Assert.Equal("0", dal.ConvertXml(e, true).SelectSingleNode("paidStatus").InnerText);
         }
 
         [Fact]

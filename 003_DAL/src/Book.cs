@@ -127,6 +127,11 @@ namespace DAL
                 strSql = "DELETE FROM books WHERE  book_id=@book_id and tenant_id=@tenant_id";
                 SQLiteDBHelper.ExecuteNonQuery(strSql, parasSel);
             }
+            else
+            {
+                sdr.Close();
+                sdr.Dispose();
+            }
             strSql = @"INSERT INTO books 
                         (book_id,tenant_id,book_name,create_time,remark,currency_id,last_time,deleted,ver,updated,data_id,is_default)
                             VALUES

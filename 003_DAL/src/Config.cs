@@ -130,7 +130,7 @@ namespace DAL
             }
             catch (Exception)
             {
-                
+                throw;
             }
 
             //开机启动设定
@@ -150,11 +150,11 @@ namespace DAL
                 {
                     if (node.InnerText == "1")
                     {
-                        reg.StartUp(System.Environment.CurrentDirectory + "\\Cat_assistant.exe", true);
+                        reg.StartUp(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Cat_assistant.exe"), true);
                     }
                     else
                     {
-                        reg.StartUp(System.Environment.CurrentDirectory + "\\Cat_assistant.exe", false);
+                        reg.StartUp(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Cat_assistant.exe"), false);
                     }
                 }
             }
@@ -210,7 +210,7 @@ namespace DAL
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             XmlNode node = doc.SelectSingleNode("//remind");
@@ -237,7 +237,7 @@ namespace DAL
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             XmlNode node = doc.SelectSingleNode("//autoUpload");
@@ -267,7 +267,7 @@ namespace DAL
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             XmlNode node = doc.SelectSingleNode("//lastRemindTime");
@@ -287,7 +287,7 @@ namespace DAL
             }
             catch (Exception)
             {
-
+                throw;
             }
 
             XmlNode node = doc.SelectSingleNode("//lastUploadTime");

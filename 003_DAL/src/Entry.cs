@@ -178,7 +178,7 @@ namespace DAL
             node.AppendChild(node17);
 
             XmlNode node18 = doc.CreateElement("paidStatus");
-            node18.InnerText = e.paid_status.ToString();
+            node18.InnerText = e.paid_status == null ? "0" : e.paid_status;
             node.AppendChild(node18);
 
             XmlNode node19 = doc.CreateElement("amount");
@@ -316,6 +316,16 @@ namespace DAL
             {
                 entry.deleted = subNode.InnerText;
             }
+            subNode = node.SelectSingleNode("paidStatus");
+            if (subNode != null)
+            {
+                entry.paid_status = subNode.InnerText;
+            }
+            subNode = node.SelectSingleNode("dataId");
+            if (subNode != null)
+            {
+                entry.data_id = Convert.ToInt32(subNode.InnerText);
+            }
             
             
             
@@ -323,9 +333,11 @@ namespace DAL
         }
         public void UpdateDataId(Model.Entry e)
         {
-            string sql = "UPDATE entrys SET data_id=@data_id WHERE  entry_id=@entry_id";
+            string sql = "UPDATE entrys SET data_id=@data_id WHERE  entry_id=@entry_id and tenant_id=@tenant_id and book_id =@book_id";
             SQLiteParameter[] param ={new SQLiteParameter("@entry_id",e.entry_id),
-                                         new SQLiteParameter("@data_id",e.data_id)
+                                         new SQLiteParameter("@data_id",e.data_id),
+                                         new SQLiteParameter("@tenant_id",e.tenant_id),
+                                         new SQLiteParameter("@book_id",e.book_id)
                                      };
             SQLiteDBHelper.ExecuteNonQuery(sql, param);
         }

@@ -93,7 +93,7 @@ namespace DAL
                         subject.favorite = dr["favorite"].ToString();
                    subject.data_id = Convert.ToInt32(dr["data_id"]);
 
-                   if (subject.is_account=="1")
+                   if (subject.is_account=="1" && dr["account_id_a"] != DBNull.Value)
                    {
                        Model.Account account = new Model.Account();
                        account.account_id = Convert.ToInt32(dr["account_id_a"]);
@@ -111,6 +111,7 @@ namespace DAL
                        account.co_date = Convert.ToDateTime(dr["co_date_a"]);
                        if (dr["co_day1_a"] != null) account.co_day1 = dr["co_day1_a"].ToString();
                        if (dr["co_day2_a"] != null) account.co_day2 = dr["co_day2_a"].ToString();
+                       subject.account = account;
                    }
 
                    subject_List[i] = subject;
@@ -294,9 +295,8 @@ namespace DAL
             // content.
             xmlDoc.LoadXml(appAuthXml);
             XmlNodeList subjectListNode = xmlDoc.SelectNodes("//subject");
-            // The array is sized to the number of subject nodes up front; if a node fails to
-            // convert, the loop stops and that slot and all later slots stay null while earlier
-            // ones stay filled.
+            // The array is sized to the number of subject nodes up front; a node that fails to
+            // convert throws to the caller.
             Model.Subject[] subjects = new Model.Subject[subjectListNode.Count];
 
             int current=0;
@@ -401,6 +401,7 @@ namespace DAL
             catch (Exception)
             {
                 current = 0;
+                throw;
             }
 
             

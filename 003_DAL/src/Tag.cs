@@ -227,9 +227,11 @@ namespace DAL
                     if (names[i].Equals(string.Empty))
                         continue;
 
-                    // When the name is not found locally, tag_id is 0 and the link row is still
-                    // inserted with that value.
+                    // A name that is not found locally gets no link row and is left out of the
+                    // returned list.
                     int tag_id = this.Exist(voucher.tenant_id, voucher.book_id, names[i]);
+                    if (tag_id == 0)
+                        continue;
                     strSql = @"insert into voucher_tags 
                             (voucher_tag_id,tenant_id,tag_id,voucher_id,book_id,ver)
                             values

@@ -50,7 +50,7 @@ namespace DAL
                 user.Pwd_length = Convert.ToInt32(reader["pwd_length"]);
             }catch(Exception)
             {
-
+                throw;
             }
             finally
             {

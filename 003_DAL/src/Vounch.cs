@@ -2026,6 +2026,11 @@ ToString();
 			{
 				v.ver = verNode.InnerText;
 			}
+			XmlNode picNode = node.SelectSingleNode("pic");
+			if (picNode != null)
+			{
+				v.pic = picNode.InnerText;
+			}
             XmlNode biz_typeNode = node.SelectSingleNode("bizType");
             if (biz_typeNode != null)
             {

@@ -7,10 +7,10 @@ namespace Model
     public static class Const
     {
         /// <summary>
-        /// Absolute path to the local SQLite database, so it does not depend on the working
-        /// directory.
+        /// Absolute path to the local SQLite database in the program's folder, so it does not
+        /// depend on the working directory.
         /// </summary>
-        public static string SQLDBPath = "C:/Users/devuser/Documents/Visual Studio 2010/Projects/Cat_assistant/renravio.sqlite";
+        public static string SQLDBPath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "renravio.sqlite");
 
         public static string VERSION = "V6.0";
 
