@@ -200,7 +200,7 @@ namespace Catassistant.Tests
             API_C api = new API_C();
             string appAuth = AppAuth(user, book);
             int card = SubjectId(user, book, "银行卡"), salary = SubjectId(user, book, "工资");
-            Model.Vounch v = new Model.Vounch { tenant_id = user.TenantId, book_id = book.book_id, action_type = Const.ACT_INCOME, biz_type = Const.BIZ_INCOME, activity = "奖金", trade_time = DateTime.Now.AddDays(-1), ver = "1" };
+            Model.Vounch v = new Model.Vounch { tenant_id = user.TenantId, book_id = book.book_id, action_type = Const.ACT_INCOME, biz_type = Const.BIZ_INCOME, activity = "奖金", trade_time = DateTime.Now.AddDays(-1), ver = "1", pic = "file:///voucherimages/a.png" };
             Model.Entry e0 = new Model.Entry { tenant_id = user.TenantId, book_id = book.book_id, subject_id = card, mate_subject_id = salary, sign = "1", drcr = Const.DEBIT, entry_no = "0", entry_type = "0", currency_id = "1", deleted = "0", paid_status = "0", amount = 500, input_amount = 500 };
             Model.Entry e1 = new Model.Entry { tenant_id = user.TenantId, book_id = book.book_id, subject_id = salary, mate_subject_id = card, sign = "1", drcr = Const.CREDIT, entry_no = "1", entry_type = "0", currency_id = "1", deleted = "0", paid_status = "0", amount = 500, input_amount = 500 };
             Func<bool, string> tally = withIds => "<tally>" + dal.ConvertXml(v, withIds).OuterXml + new DAL.Entry().ConvertXml(e0, withIds).OuterXml + new DAL.Entry().ConvertXml(e1, withIds).OuterXml + "</tally>";
@@ -209,6 +209,7 @@ namespace Catassistant.Tests
 
             user = SyncNow(user);
             Assert.Equal(new[] { "奖金|银行卡<-工资 500" }, QueryTab(user, book));
+            Assert.Equal(v.pic, new DAL.Vounch().Query(user, book).Rows[0]["pic"]);
 
             v.voucher_id = Convert.ToInt32(added.SelectSingleNode("//voucherId").InnerText);
             e0.entry_id = Convert.ToInt32(added.SelectSingleNode("//entry0").InnerText);
@@ -217,6 +218,7 @@ namespace Catassistant.Tests
             api.updateVouchers(tally(true), appAuth);
             user = SyncNow(user);
             Assert.Equal(new[] { "奖金|银行卡<-工资 600" }, QueryTab(user, book));
+            Assert.Equal(v.pic, new DAL.Vounch().Query(user, book).Rows[0]["pic"]);
 
             v.delete = 1;
             api.updateVouchers(tally(true), appAuth);
@@ -255,13 +257,41 @@ namespace Catassistant.Tests
         [Fact]
         public void ARegisteredUserCanLogIn()
         {
-            new DAL.User().RegUser("xiaoming", "p+ss word%1", "13800000000", "xm@example.com");
+            new DAL.User().RegUser("xiaoming", "p+ss&word%1", "13800000000", "xm@example.com");
             Model.Book book;
-            Model.User user = LoginAndSync("xiaoming", "p+ss word%1", out book);
+            Model.User user = LoginAndSync("xiaoming", "p+ss&word%1", out book);
             Assert.NotEqual(1, user.TenantId);
             Assert.Equal(new[] { "现金", "银行卡" }, new DAL.Subject().GetSubjectType(user, book, null, "1", "1", null).Select(s => s.subject_name));
             Exception taken = Assert.Throws<Exception>(() => new DAL.User().RegUser("xiaoming", "x", "", ""));
             Assert.StartsWith("ck_code=", taken.Message);
+        }
+
+        [Fact]
+        public void ATagIsCreatedOnTheService()
+        {
+            Model.Book book;
+            Model.User user = LoginAndSync("demo", "123456", out book);
+            new DAL.Tag().RemoteAddTag(new Model.Tag { tenant_id = user.TenantId, tag_name = "搬家", invisible = "0", deleted = "0", tag_type = "0" }, user, book);
+        }
+
+        [Fact]
+        public void AMalformedSubjectFromTheServiceFailsTheSync()
+        {
+            online.Service.Stop();
+            string seed = Path.Combine(online.Folder, "seed.xml");
+            File.WriteAllText(seed, File.ReadAllText("seed.xml").Replace("<sort>5</sort>", "<sort></sort>"));
+            BookkeepingService.Service service = new BookkeepingService.Service(seed);
+            service.Start(new Uri(System.Configuration.ConfigurationManager.AppSettings["login"]).Port);
+            try
+            {
+                Model.User user = new DAL.User().LoginRemote("demo", Util.MD5("123456"));
+                Model.Book book = new DAL.Book().GetRemoteAllBooks(user)[0];
+                Assert.Throws<FormatException>(() => new DAL.Subject().GetRemoteAllSubjects(user, book));
+            }
+            finally
+            {
+                service.Stop();
+            }
         }
 
         [Fact]

@@ -2,12 +2,15 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Configuration;
+using System.Net;
+using System.Security;
 
 namespace API_Cat_assistant
 {
     /// <summary>
     /// Each method reads its endpoint URL from appSettings under a fixed key, posts a UTF-8 form
-    /// body and returns the response text as received.
+    /// body and returns the response text as received. Fields that carry the user's text are
+    /// URL-encoded.
     /// </summary>
     public class API_C
     {
@@ -29,7 +32,7 @@ namespace API_Cat_assistant
                 // GetValue throws InvalidOperationException when the key is absent from
                 // appSettings, so every endpoint key used here must be configured.
                 string url = reader.GetValue("login", typeof(string)).ToString();
-                string data = string.Format("userName={0}&password={1}&api_version=2.0", username, password);
+                string data = string.Format("userName={0}&password={1}&api_version=2.0", WebUtility.UrlEncode(username), WebUtility.UrlEncode(password));
                 ret = Utility.Util.PostData(url, data, Encoding.UTF8, Encoding.UTF8);
             }
             catch (Exception ex)
@@ -47,11 +50,11 @@ namespace API_Cat_assistant
         {
             AppSettingsReader reader = new AppSettingsReader();
             string url = reader.GetValue("reg", typeof(string)).ToString();
-            string xml = "user=<user><userName>{0}</userName><password>{1}</password><phoneNo>{2}</phoneNo><email>{3}</email></user>";
+            string xml = "<user><userName>{0}</userName><password>{1}</password><phoneNo>{2}</phoneNo><email>{3}</email></user>";
             // The arguments follow the placeholders, so phoneNo fills slot 2 and email fills slot
             // 3 even though the parameter list has email first.
-            xml = string.Format(xml, username, password,phoneNo, email);
-            string ret = Utility.Util.PostData(url, xml, Encoding.UTF8, Encoding.UTF8);
+            xml = string.Format(xml, SecurityElement.Escape(username), SecurityElement.Escape(password), SecurityElement.Escape(phoneNo), SecurityElement.Escape(email));
+            string ret = Utility.Util.PostData(url, "user=" + WebUtility.UrlEncode(xml), Encoding.UTF8, Encoding.UTF8);
             return ret;
         }
 
@@ -107,7 +110,7 @@ namespace API_Cat_assistant
             AppSettingsReader reader = new AppSettingsReader();
             string url = reader.GetValue("addVoucher", typeof(string)).ToString(); 
             appAuthXmlString = "appAuth=" + appAuthXmlString;
-            xml = "tally=" + xml;
+            xml = "tally=" + WebUtility.UrlEncode(xml);
             // The body is appAuth, then tally, then platform=4, joined with "&". The caller passes
             // the bare auth string and voucher XML without their field names.
             string ret = Utility.Util.PostData(url, appAuthXmlString + "&" + xml + "&platform=4", Encoding.UTF8, Encoding.UTF8);
@@ -119,7 +122,7 @@ namespace API_Cat_assistant
             AppSettingsReader reader = new AppSettingsReader();
             string url = reader.GetValue("updateVoucher", typeof(string)).ToString();
             appAuthXmlString = "appAuth=" + appAuthXmlString;
-            xml = "tally=" + xml;
+            xml = "tally=" + WebUtility.UrlEncode(xml);
             string ret = Utility.Util.PostData(url, appAuthXmlString + "&" + xml + "&platform=4", Encoding.UTF8, Encoding.UTF8);
             return ret;
 
@@ -129,7 +132,7 @@ namespace API_Cat_assistant
             AppSettingsReader reader = new AppSettingsReader();
             string url = reader.GetValue("addTag", typeof(string)).ToString(); 
             appAuthXmlString = "appAuth=" + appAuthXmlString;
-            string data=appAuthXmlString+",tally=";
+            string data=appAuthXmlString+"&tally=" + WebUtility.UrlEncode(xml);
             var ret = Utility.Util.PostData(url, data, Encoding.UTF8, Encoding.UTF8);
             return ret;
         }

@@ -14,10 +14,6 @@ namespace BookkeepingService
 {
     public class Service
     {
-        /// <summary>
-        /// The client does not URL-encode its bodies, so a field starts only where a known name follows "&".
-        /// </summary>
-        private static readonly Regex FieldStart = new Regex("&(?=(userName|password|api_version|user|appAuth|tally|platform|dateFrom|dateTo|currPage|newsIds)=)");
         private const int PageSize = 20;
 
         private readonly XElement data;
@@ -103,10 +99,10 @@ namespace BookkeepingService
                 return UploadImage(request.ContentType, body.ToArray());
             }
             Dictionary<string, string> form = new Dictionary<string, string>();
-            foreach (string field in FieldStart.Split(Encoding.UTF8.GetString(body.ToArray())).Where((part, i) => i % 2 == 0))
+            foreach (string field in Encoding.UTF8.GetString(body.ToArray()).Split('&'))
             {
                 int eq = field.IndexOf('=');
-                if (eq > 0) form[field.Substring(0, eq)] = field.Substring(eq + 1);
+                if (eq > 0) form[field.Substring(0, eq)] = WebUtility.UrlDecode(field.Substring(eq + 1));
             }
             switch (endpoint)
             {
@@ -124,6 +120,14 @@ namespace BookkeepingService
             if (endpoint == "qryBooks")
             {
                 return Reply("books", data.Element("books").Elements("book").Where(b => b.Child("tenantId") == tenantId));
+            }
+            if (endpoint == "addTag")
+            {
+                // The tally field holds the tag's child elements without the tag element itself.
+                XElement tag = XElement.Parse("<tag>" + form["tally"] + "</tag>");
+                tag.SetElementValue("tagId", NextId("tagId"));
+                data.Element("tags").Add(tag);
+                return Reply("result", tag.Element("tagId"));
             }
             string bookId = appAuth.Child("bookId");
             if (!data.Element("books").Elements("book").Any(b => b.Child("bookId") == bookId && b.Child("tenantId") == tenantId))
