@@ -260,7 +260,7 @@ namespace Cat_assistant {
                             this.Dispatcher.BeginInvoke(new NoArgDelegate(this.inputPwd), null);
                             return;
                         }
-                        ModelUser = (Model.User)usersHash[ModelUser.Id];
+                        if (usersHash.ContainsKey(ModelUser.Id)) ModelUser = (Model.User)usersHash[ModelUser.Id];
                     } else {
                         cmbTrigger = true;
                         Dispatcher.BeginInvoke(new OneArgDelegate(this.msg), new string[] { "登录失败" });
@@ -271,6 +271,7 @@ namespace Cat_assistant {
                 Dispatcher.BeginInvoke(new LoginOver(this.loginOver), new object[] { ModelUser });
             } catch (Exception ex) {
                 MessageBox.Show(ex.Message + ex.StackTrace);
+                this.Dispatcher.BeginInvoke(new NoArgDelegate(this.inputPwd), null);
             }
         }
         
@@ -301,7 +302,7 @@ namespace Cat_assistant {
                 try {
                     configDAL.saveConfig(false);
                 } catch (Exception ex) {
-                    MessageBox.Show(ex.StackTrace + ex.Message + ex.InnerException.Message);
+                    MessageBox.Show(ex.StackTrace + ex.Message + (ex.InnerException == null ? "" : ex.InnerException.Message));
                 } finally {
                     cmbTrigger = true;
                     this.IsEnabled = true;

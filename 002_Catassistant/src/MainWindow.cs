@@ -485,9 +485,7 @@ namespace Cat_assistant
             {
                 this.winSetting = new Setting();
                 this.winSetting.user = this.actUser == null ? null : this.actUser;
-                // Reads allUserBooks[0] whenever the list is non-null, so a non-null empty list
-                // would throw here.
-                this.winSetting.book = this.allUserBooks == null ? null : (Book)this.allUserBooks[0];
+                this.winSetting.book = this.allUserBooks == null || this.allUserBooks.Count == 0 ? null : (Book)this.allUserBooks[0];
                 this.winSetting.mainWin = this;
                 this.winSetting.Show();
             }
@@ -579,7 +577,7 @@ namespace Cat_assistant
             {
                 this.winSetting = new Setting();
                 this.winSetting.user = this.actUser == null ? null : this.actUser;
-                this.winSetting.book = this.allUserBooks == null ? null : (Book)this.allUserBooks[0];
+                this.winSetting.book = this.allUserBooks == null || this.allUserBooks.Count == 0 ? null : (Book)this.allUserBooks[0];
                 this.winSetting.mainWin = this;
                 this.winSetting.Show();
             }
@@ -719,6 +717,7 @@ namespace Cat_assistant
         /// </summary>
         private void StartAutoAsk()
         {
+            if (timerAsk != null) timerAsk.Dispose();
             timerAsk = new System.Windows.Forms.Timer();
             timerAsk.Interval = 1000;
             timerAsk.Tick += new EventHandler(runAsk);
@@ -734,6 +733,7 @@ namespace Cat_assistant
         /// </summary>
         private void StartAutoUpload()
         {
+            if (timerAutoUpload != null) timerAutoUpload.Dispose();
             timerAutoUpload = new System.Windows.Forms.Timer();
             timerAutoUpload.Interval = 1000;
             timerAutoUpload.Tick += new EventHandler(runUpload);
@@ -809,6 +809,9 @@ namespace Cat_assistant
                 }
                 catch (Exception ex)
                 {
+                    // The time is recorded before the dialog, whose message loop keeps this timer
+                    // ticking, so the backup does not start again behind it.
+                    new DAL.Config().updateLastUploadTime();
                     if (isOnline)
                     {
                         try
@@ -1118,6 +1121,11 @@ namespace Cat_assistant
         private void Window_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             closeAll();
+            if (allUserBooks == null || allUserBooks.Count == 0)
+            {
+                msg("请选择账本");
+                return;
+            }
             Operation win = new Operation(this.actUser, (Book)allUserBooks[0]);
             this.winOperation = win;
             win.tabControl1.SelectedIndex = 0;

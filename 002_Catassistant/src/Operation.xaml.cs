@@ -224,6 +224,7 @@ namespace Cat_assistant
             JCcomboBoxPayee.ItemsSource = payees;
             JCcomboBoxPayee.SelectedValuePath = "Payee_id";
             JCcomboBoxPayee.DisplayMemberPath = "Payee_name";
+            JCcomboBoxPayee.SelectedValue = null;
 
             //时间
             JCDatetimePickerTradeTime.Value = DateTime.Now;
@@ -346,8 +347,9 @@ namespace Cat_assistant
                     SQcomboBoxLXLB.IsEnabled = false;
                 }
             }
-            // The handler is added every time initSQ runs, so each re-entry to the tab adds
-            // another subscription. Each subscribed handler runs on every selection change.
+            // The handler is removed before it is added, so re-entering the tab keeps one
+            // subscription.
+            this.SQComboBoxAccountTo.SelectionChanged -= new SelectionChangedEventHandler(SQComboBoxAccountTo_SelectionChanged);
             this.SQComboBoxAccountTo.SelectionChanged += new SelectionChangedEventHandler(SQComboBoxAccountTo_SelectionChanged);
             //标签
             SQCheckComboBoxTag.ItemsSource = tags;
@@ -431,7 +433,7 @@ namespace Cat_assistant
                     HQcomboBoxLXLB.IsEnabled = false;
                 }
             }
-            // Each call to initHQ adds one more subscription to this handler.
+            this.HQComboBoxAccountTo.SelectionChanged -= new SelectionChangedEventHandler(HQComboBoxAccountTo_SelectionChanged);
             this.HQComboBoxAccountTo.SelectionChanged += new SelectionChangedEventHandler(HQComboBoxAccountTo_SelectionChanged);
             //标签
             HQCheckComboBoxTag.ItemsSource = tags;
@@ -2328,11 +2330,16 @@ namespace Cat_assistant
                 }
                 ZCcomboBoxTag.SelectedItems = tagCoutns;
                 ZCtextBoxRemark.Text = v.remark;
-                // A picture is loaded only when a path was stored. The path must be an absolute
-                // URI, because that is how saveImgSource saves it.
+                // A picture is loaded only when a path was stored, and one left from an earlier
+                // choice is cleared otherwise. The path must be an absolute URI, because that is
+                // how saveImgSource saves it.
                 if(v.pic != "")
                 {
                     imgPicExpese.Source = new BitmapImage(new Uri(v.pic));
+                }
+                else
+                {
+                    imgPicExpese.Source = null;
                 }
                 imgPic_SourceUpdated(imgPicExpese);
                 // While copying, the tab stays disabled, so the user cannot switch to another form
@@ -2635,7 +2642,10 @@ namespace Cat_assistant
                 //调整大小
                 imgPic_SourceUpdated(image);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                msg(ex.Message);
+            }
             
         }
 

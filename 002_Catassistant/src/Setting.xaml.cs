@@ -147,7 +147,7 @@ namespace Cat_assistant
         #endregion
         /// <summary>
         /// Setting IsChecked raises the Checked handlers, which enable or disable the interval box.
-        /// When reminders are off, no interval is selected, so readConfig later stores 0.
+        /// The stored interval is selected even when reminders are off.
         /// </summary>
         private void initRemindConfig()
         {
@@ -161,6 +161,7 @@ namespace Cat_assistant
             {
                 radioButtonRemindYes.IsChecked = false;
                 radioButtonRemindNo.IsChecked = true;
+                comboBoxAutoMsgDate.SelectedValue = Model.Config.remindTime;
             }
         }
         /// <summary>
@@ -346,6 +347,10 @@ namespace Cat_assistant
         {
             Boolean restart = false;
             Model.ConfigRemote row = (Model.ConfigRemote)comboBoxDL.SelectedItem;
+            if (row == null)
+            {
+                return;
+            }
             if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 if (textBoxAddress.Text == "")
@@ -399,6 +404,10 @@ namespace Cat_assistant
         {
             Boolean restart = false;
             Model.ConfigRemote row = (Model.ConfigRemote)comboBoxDL.SelectedItem;
+            if (row == null)
+            {
+                return;
+            }
             if (row.type_ == Model.webType.http || row.type_ == Model.webType.sockts5)
             {
                 if (textBoxAddress.Text == "")
@@ -463,6 +472,7 @@ namespace Cat_assistant
             comboBoxDL.ItemsSource = remotes;
             comboBoxDL.DisplayMemberPath = "text";
             comboBoxDL.SelectedValuePath = "id";
+            comboBoxDL.SelectionChanged -= new SelectionChangedEventHandler(comboBoxDL_SelectionChanged);
             comboBoxDL.SelectionChanged += new SelectionChangedEventHandler(comboBoxDL_SelectionChanged);
             for (int i = 0; i < remotes.Length; i++)
             {
