@@ -118,7 +118,7 @@ namespace Model
 
         public static string ACTION_ASSERT_REALIZE = "15";
 
-        public static string ACTION_BputEBT = "12";
+        public static string ACTION_BADDEBT = "12";
 
         public static string ACTION_BADLOAN = "13"; // 呆账
 
@@ -160,7 +160,7 @@ namespace Model
         public static string BIZ_BONUS = "14";
 
         // 呆账回收
-        public static string BIZ_BputEBT_INCOME = "15";
+        public static string BIZ_BADDEBT_INCOME = "15";
 
         // 支出：餐饮，话费
         public static string BIZ_EXPENSE = "20";
@@ -169,7 +169,7 @@ namespace Model
 
         public static string BIZ_ASSERT_DOWN = "22";
 
-        public static string BIZ_BputEBT_EXPENSE = "23";
+        public static string BIZ_BADDEBT_EXPENSE = "23";
 
         public static string BIZ_TRANSFER = "30";
 
