@@ -107,87 +107,87 @@ namespace DAL
             if (hasEntryId)
             {
 
-                XmlNode node1 = doc.CreateElement("entryId");
-                node1.InnerText = e.entry_id.ToString();
-                node.AppendChild(node1);
+                XmlNode entryIdNode = doc.CreateElement("entryId");
+                entryIdNode.InnerText = e.entry_id.ToString();
+                node.AppendChild(entryIdNode);
             }
-            XmlNode node2 = doc.CreateElement("tenantId");
-            node2.InnerText = e.tenant_id.ToString();
-            node.AppendChild(node2);
+            XmlNode tenantIdNode = doc.CreateElement("tenantId");
+            tenantIdNode.InnerText = e.tenant_id.ToString();
+            node.AppendChild(tenantIdNode);
 
-            XmlNode node3 = doc.CreateElement("bookId");
-            node3.InnerText = e.book_id.ToString();
-            node.AppendChild(node3);
+            XmlNode bookIdNode = doc.CreateElement("bookId");
+            bookIdNode.InnerText = e.book_id.ToString();
+            node.AppendChild(bookIdNode);
 
-            XmlNode node4 = doc.CreateElement("voucherId");
-            node4.InnerText = e.voucher_id.ToString();
-            node.AppendChild(node4);
+            XmlNode voucherIdNode = doc.CreateElement("voucherId");
+            voucherIdNode.InnerText = e.voucher_id.ToString();
+            node.AppendChild(voucherIdNode);
 
-            XmlNode node5 = doc.CreateElement("sign");
-            node5.InnerText = e.sign.ToString();
-            node.AppendChild(node5);
+            XmlNode signNode = doc.CreateElement("sign");
+            signNode.InnerText = e.sign.ToString();
+            node.AppendChild(signNode);
 
-            XmlNode node6 = doc.CreateElement("drcr");
-            node6.InnerText = e.drcr.ToString();
-            node.AppendChild(node6);
+            XmlNode drcrNode = doc.CreateElement("drcr");
+            drcrNode.InnerText = e.drcr.ToString();
+            node.AppendChild(drcrNode);
 
-            XmlNode node7 = doc.CreateElement("subjectId");
-            node7.InnerText = e.subject_id.ToString();
-            node.AppendChild(node7);
+            XmlNode subjectIdNode = doc.CreateElement("subjectId");
+            subjectIdNode.InnerText = e.subject_id.ToString();
+            node.AppendChild(subjectIdNode);
 
-            XmlNode node8 = doc.CreateElement("mateSubjectId");
-            node8.InnerText = e.mate_subject_id.ToString();
-            node.AppendChild(node8);
+            XmlNode mateSubjectIdNode = doc.CreateElement("mateSubjectId");
+            mateSubjectIdNode.InnerText = e.mate_subject_id.ToString();
+            node.AppendChild(mateSubjectIdNode);
 
-            XmlNode node9 = doc.CreateElement("showable");
-            node9.InnerText = e.showable.ToString();
-            node.AppendChild(node9);
+            XmlNode showableNode = doc.CreateElement("showable");
+            showableNode.InnerText = e.showable.ToString();
+            node.AppendChild(showableNode);
 
-            XmlNode node10 = doc.CreateElement("entryNo");
-            node10.InnerText = e.entry_no.ToString();
-            node.AppendChild(node10);
+            XmlNode entryNoNode = doc.CreateElement("entryNo");
+            entryNoNode.InnerText = e.entry_no.ToString();
+            node.AppendChild(entryNoNode);
 
-            XmlNode node11 = doc.CreateElement("createTime");
-            node11.InnerText = e.create_time.ToString("yyyy-MM-dd HH:mm:ss");
-            node.AppendChild(node11);
+            XmlNode createTimeNode = doc.CreateElement("createTime");
+            createTimeNode.InnerText = e.create_time.ToString("yyyy-MM-dd HH:mm:ss");
+            node.AppendChild(createTimeNode);
 
-            XmlNode node12 = doc.CreateElement("tradeTime");
-            node12.InnerText = e.trade_time.ToString("yyyy-MM-dd HH:mm:ss");
-            node.AppendChild(node12);
+            XmlNode tradeTimeNode = doc.CreateElement("tradeTime");
+            tradeTimeNode.InnerText = e.trade_time.ToString("yyyy-MM-dd HH:mm:ss");
+            node.AppendChild(tradeTimeNode);
 
-            XmlNode node13 = doc.CreateElement("updateTime");
-            node13.InnerText = e.update_time.ToString("yyyy-MM-dd HH:mm:ss");
-            node.AppendChild(node13);
+            XmlNode updateTimeNode = doc.CreateElement("updateTime");
+            updateTimeNode.InnerText = e.update_time.ToString("yyyy-MM-dd HH:mm:ss");
+            node.AppendChild(updateTimeNode);
 
             
 
-            XmlNode node14 = doc.CreateElement("inputAmount");
-            node14.InnerText = e.input_amount.ToString();
-            node.AppendChild(node14);
+            XmlNode inputAmountNode = doc.CreateElement("inputAmount");
+            inputAmountNode.InnerText = e.input_amount.ToString();
+            node.AppendChild(inputAmountNode);
 
-            XmlNode node15 = doc.CreateElement("entryType");
-            node15.InnerText = e.entry_type.ToString();
-            node.AppendChild(node15);
+            XmlNode entryTypeNode = doc.CreateElement("entryType");
+            entryTypeNode.InnerText = e.entry_type.ToString();
+            node.AppendChild(entryTypeNode);
 
-            XmlNode node16 = doc.CreateElement("currencyId");
-            node16.InnerText = e.currency_id.ToString();
-            node.AppendChild(node16);
+            XmlNode currencyIdNode = doc.CreateElement("currencyId");
+            currencyIdNode.InnerText = e.currency_id.ToString();
+            node.AppendChild(currencyIdNode);
 
-            XmlNode node17 = doc.CreateElement("deleted");
-            node17.InnerText =e.deleted.ToString();
-            node.AppendChild(node17);
+            XmlNode deletedNode = doc.CreateElement("deleted");
+            deletedNode.InnerText =e.deleted.ToString();
+            node.AppendChild(deletedNode);
 
-            XmlNode node18 = doc.CreateElement("paidStatus");
-            node18.InnerText = e.paid_status == null ? "0" : e.paid_status;
-            node.AppendChild(node18);
+            XmlNode paidStatusNode = doc.CreateElement("paidStatus");
+            paidStatusNode.InnerText = e.paid_status == null ? "0" : e.paid_status;
+            node.AppendChild(paidStatusNode);
 
-            XmlNode node19 = doc.CreateElement("amount");
-            node19.InnerText = e.amount.ToString();
-            node.AppendChild(node19);
+            XmlNode amountNode = doc.CreateElement("amount");
+            amountNode.InnerText = e.amount.ToString();
+            node.AppendChild(amountNode);
 
-            XmlNode node20 = doc.CreateElement("dataId");
-            node20.InnerText = e.data_id.ToString();
-            node.AppendChild(node20);
+            XmlNode dataIdNode = doc.CreateElement("dataId");
+            dataIdNode.InnerText = e.data_id.ToString();
+            node.AppendChild(dataIdNode);
 
             return node;
         }

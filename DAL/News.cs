@@ -64,17 +64,17 @@ namespace DAL
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     DataRow dr = dt.Rows[i];
-                    Model.News upda = new Model.News();
-                    upda.news_id = Convert.ToInt32(dr["news_id"]);
-                    upda.tenant_id = Convert.ToInt32(dr["tenant_id"]);
+                    Model.News item = new Model.News();
+                    item.news_id = Convert.ToInt32(dr["news_id"]);
+                    item.tenant_id = Convert.ToInt32(dr["tenant_id"]);
                     // NULL text columns become empty strings, a NULL create_time becomes
                     // DateTime.MinValue, and a NULL scanned becomes "0".
-                    upda.content = dr["content"] == System.DBNull.Value ? "" : dr["content"].ToString();
-                    upda.title =  dr["title"] == System.DBNull.Value ? "" : dr["title"].ToString();
-                    upda.create_time = dr["create_time"] == System.DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dr["create_time"]);
-                    upda.scanned = dr["scanned"] == System.DBNull.Value ? "0" : dr["scanned"].ToString();
-                    upda.data_id = Convert.ToInt32(dr["data_id"]);
-                    news[i] = upda;
+                    item.content = dr["content"] == System.DBNull.Value ? "" : dr["content"].ToString();
+                    item.title =  dr["title"] == System.DBNull.Value ? "" : dr["title"].ToString();
+                    item.create_time = dr["create_time"] == System.DBNull.Value ? DateTime.MinValue : Convert.ToDateTime(dr["create_time"]);
+                    item.scanned = dr["scanned"] == System.DBNull.Value ? "0" : dr["scanned"].ToString();
+                    item.data_id = Convert.ToInt32(dr["data_id"]);
+                    news[i] = item;
                 }
                 return news;
             }

@@ -69,32 +69,32 @@ namespace DAL
 
             for (int i = 0; i < xnlpayees.Count; i++)
             {
-                XmlNode xntag = xnlpayees[i];
+                XmlNode xnPayee = xnlpayees[i];
 
-                Model.Payee tag = new Model.Payee();
+                Model.Payee payee = new Model.Payee();
 
                 // payeeId, tenantId and bookId are required: a missing element throws
                 // NullReferenceException and bad text throws from Convert.ToInt32.
-                tag.payee_id = Convert.ToInt32(xntag.SelectSingleNode("payeeId").InnerText);
+                payee.payee_id = Convert.ToInt32(xnPayee.SelectSingleNode("payeeId").InnerText);
 
-                tag.payee_name =xntag.SelectSingleNode("payeeName")==null? "": xntag.SelectSingleNode("payeeName").InnerText;
+                payee.payee_name =xnPayee.SelectSingleNode("payeeName")==null? "": xnPayee.SelectSingleNode("payeeName").InnerText;
 
-                tag.tenant_id = Convert.ToInt32(xntag.SelectSingleNode("tenantId").InnerText);
+                payee.tenant_id = Convert.ToInt32(xnPayee.SelectSingleNode("tenantId").InnerText);
 
-                tag.book_id = Convert.ToInt32(xntag.SelectSingleNode("bookId").InnerText);
+                payee.book_id = Convert.ToInt32(xnPayee.SelectSingleNode("bookId").InnerText);
 
                 // A missing deleted flag defaults to "0", which is the value
                 // GetLocalPayeesByUserBook filters on, so such payees show up locally.
-                tag.deleted = xntag.SelectSingleNode("deleted") == null ? "0" : xntag.SelectSingleNode("deleted").InnerText;
+                payee.deleted = xnPayee.SelectSingleNode("deleted") == null ? "0" : xnPayee.SelectSingleNode("deleted").InnerText;
 
-                tag.ver = xntag.SelectSingleNode("ver")==null?0: Convert.ToInt32(xntag.SelectSingleNode("ver").InnerText);
+                payee.ver = xnPayee.SelectSingleNode("ver")==null?0: Convert.ToInt32(xnPayee.SelectSingleNode("ver").InnerText);
 
                 // data_id mirrors payee_id for every payee that comes from the remote list.
-                tag.data_id = tag.payee_id;
+                payee.data_id = payee.payee_id;
 
-                tag.group_code = xntag.SelectSingleNode("groupCode") == null ? "" : xntag.SelectSingleNode("groupCode").InnerText;
+                payee.group_code = xnPayee.SelectSingleNode("groupCode") == null ? "" : xnPayee.SelectSingleNode("groupCode").InnerText;
 
-                payees[i] = tag;
+                payees[i] = payee;
             }
             return payees;
         }
