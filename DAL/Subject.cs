@@ -289,24 +289,20 @@ namespace DAL
             bookIdNode.InnerText = book.book_id.ToString();
             appAuth.AppendChild(bookIdNode);
 
-            string appAuthXml = api.qrySubjects(xmlDoc.OuterXml);
+            string subjectsXml = api.qrySubjects(xmlDoc.OuterXml);
 
             // The same document object is reloaded with the response, replacing the request
             // content.
-            xmlDoc.LoadXml(appAuthXml);
+            xmlDoc.LoadXml(subjectsXml);
             XmlNodeList subjectListNode = xmlDoc.SelectNodes("//subject");
             // The array is sized to the number of subject nodes up front; a node that fails to
             // convert throws to the caller.
             Model.Subject[] subjects = new Model.Subject[subjectListNode.Count];
 
-            int current=0;
-
             try
             {
                 for (int i = 0; i < subjectListNode.Count; i++)
                 {
-                    current = i;
-
                     XmlNode subjectNode = subjectListNode[i];
                     Model.Subject subject = new Model.Subject();
 
@@ -400,7 +396,6 @@ namespace DAL
             }
             catch (Exception)
             {
-                current = 0;
                 throw;
             }
 

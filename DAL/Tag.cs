@@ -57,14 +57,14 @@ namespace DAL
             xmlDoc.LoadXml(strRes);
             // Matches tag elements at any depth. An empty response gives a zero-length array, not
             // null.
-            XmlNodeList xmlTenants = xmlDoc.SelectNodes("//tag");
-            Model.Tag[] tags = new Model.Tag[xmlTenants.Count];
+            XmlNodeList xmlTags = xmlDoc.SelectNodes("//tag");
+            Model.Tag[] tags = new Model.Tag[xmlTags.Count];
 
 
 
-            for (int i = 0; i < xmlTenants.Count; i++)
+            for (int i = 0; i < xmlTags.Count; i++)
             {
-                XmlNode xmlNode = xmlTenants[i];
+                XmlNode xmlNode = xmlTags[i];
 
                 Model.Tag tag = new Model.Tag();
 
@@ -249,7 +249,7 @@ namespace DAL
                     SQLiteDBHelper.ExecuteNonQuery(strSql, paras1);
                     // Only names that were given a link row are added back, so voucher.tags holds
                     // the cleaned list that is returned.
-                    voucher.tags += names[i].ToString()+";";
+                    voucher.tags += names[i]+";";
                 }
 
             }
