@@ -79,7 +79,7 @@ namespace DAL
             // Clears the default flag on every row first so that the update below leaves exactly
             // one default, provided r.type_ matches one of the four branches; otherwise no row
             // stays default.
-            string strSQL = string.Format("UPDATE remotes set[default]=0", r.id);
+            string strSQL = "UPDATE remotes set[default]=0";
             SQLiteDBHelper.ExecuteNonQuery(strSQL);
             if (r.type_ == Model.webType.none)
             {
@@ -116,7 +116,7 @@ namespace DAL
             {
                 // Always marks row 3, whatever r.id holds, since the statement carries no
                 // placeholder for it.
-                string strSQLOP = string.Format("UPDATE remotes set [default] =1 where id=3", r.id);
+                string strSQLOP = "UPDATE remotes set [default] =1 where id=3";
                 SQLiteDBHelper.ExecuteNonQuery(strSQLOP);
             }
         }

@@ -136,7 +136,7 @@ namespace DAL
                     new SQLiteParameter ("@LAST_LOGIN_TIME",DateTime.Now),
                   new SQLiteParameter ("@USER_ID",user.Id)
                 };
-                sql = string.Format("UPDATE users SET LAST_LOGIN_TIME=@LAST_LOGIN_TIME WHERE user_id=@USER_ID");
+                sql = "UPDATE users SET LAST_LOGIN_TIME=@LAST_LOGIN_TIME WHERE user_id=@USER_ID";
                 SQLiteDBHelper.ExecuteNonQuery(sql, param);
             }
             return user;

@@ -156,7 +156,7 @@ namespace DAL
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取取出科目
             Subject subject = new Subject();
             Model.Subject outSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -198,7 +198,7 @@ namespace DAL
             entry0.paid_status = Const.NO;
             // amount is copied from input_amount as is; the sign column, not the amount, carries
             // the direction.
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
 
             //获取存入科目
             Model.Subject inSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
@@ -234,7 +234,7 @@ namespace DAL
             entry1.currency_id = entry0.currency_id;
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
 
 
             // save entrys
@@ -278,7 +278,7 @@ namespace DAL
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取存入科目
             Subject subject = new Subject();
             Model.Subject inSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -313,7 +313,7 @@ namespace DAL
             entry0.currency_id = inSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
 
             //获取取出科目
             Model.Subject outSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
@@ -346,7 +346,7 @@ namespace DAL
             entry1.currency_id = inSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
 
 
             // save entrys
@@ -389,7 +389,7 @@ namespace DAL
 
            
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
              //获取转出科目
             Subject subject = new Subject();
             Model.Subject outSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -425,7 +425,7 @@ namespace DAL
             entry0.currency_id = outSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
             //获取转入科目
             Model.Subject inSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
             //保存转入分录
@@ -456,7 +456,7 @@ namespace DAL
             entry1.currency_id = inSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
 
            
             // save entrys
@@ -500,7 +500,7 @@ namespace DAL
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取科目
             Subject subject = new Subject();
             Model.Subject leftSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -536,7 +536,7 @@ ToString();
             entry0.currency_id = leftSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
             //获取科目
             Model.Subject rightSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
             //保存贷方分录
@@ -567,7 +567,7 @@ ToString();
             entry1.currency_id = rightSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
 
            
             // save entrys
@@ -611,7 +611,7 @@ ToString();
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取科目
             Subject subject = new Subject();
             Model.Subject leftSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -646,7 +646,7 @@ ToString();
             entry0.currency_id = leftSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
             //获取科目
             Model.Subject rightSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
             //保存借方分录
@@ -677,7 +677,7 @@ ToString();
             entry1.currency_id = rightSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
 
            
             // save entrys
@@ -722,7 +722,7 @@ ToString();
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取科目
             Subject subject = new Subject();
             Model.Subject leftSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -755,7 +755,7 @@ ToString();
             entry0.currency_id = leftSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
             //获取科目
             Model.Subject rightSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
             //保存右分录
@@ -785,7 +785,7 @@ ToString();
             entry1.currency_id = rightSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
             // subject_id 0 on entry2 means there is no third line; it is then neither filled in
             // nor saved, but entry2 itself must not be null.
             if (entry2.subject_id != 0)
@@ -821,7 +821,7 @@ ToString();
                 entry2.currency_id = rightSubject.currency_id.ToString();
                 entry2.deleted = Const.NO;
                 entry2.paid_status = Const.NO;
-                entry2.amount = Convert.ToDouble(entry2.input_amount);
+                entry2.amount = entry2.input_amount;
             }
            
             // save entrys
@@ -867,7 +867,7 @@ ToString();
 
 
             //保存标签
-            string tags = new Tag().SaveByVoucher(vounch);
+            new Tag().SaveByVoucher(vounch);
             //获取科目
             Subject subject = new Subject();
             Model.Subject leftSubject = subject.GetSubjectByID(user, book, entry0.subject_id);
@@ -900,7 +900,7 @@ ToString();
             entry0.currency_id = leftSubject.currency_id.ToString();
             entry0.deleted = Const.NO;
             entry0.paid_status = Const.NO;
-            entry0.amount = Convert.ToDouble(entry0.input_amount);
+            entry0.amount = entry0.input_amount;
             //获取科目
             Model.Subject rightSubject = subject.GetSubjectByID(user, book, entry1.subject_id);
             //保存右分录
@@ -930,7 +930,7 @@ ToString();
             entry1.currency_id = rightSubject.currency_id.ToString();
             entry1.deleted = Const.NO;
             entry1.paid_status = Const.NO;
-            entry1.amount = Convert.ToDouble(entry1.input_amount);
+            entry1.amount = entry1.input_amount;
             if (entry2.subject_id != 0)
             {
                 Model.Subject shouldBePaidsubject = subject.GetSubjectByID(user, book, entry2.subject_id);
@@ -961,7 +961,7 @@ ToString();
                 entry2.currency_id = rightSubject.currency_id.ToString();
                 entry2.deleted = Const.NO;
                 entry2.paid_status = Const.NO;
-                entry2.amount = Convert.ToDouble(entry2.input_amount);
+                entry2.amount = entry2.input_amount;
             }
            
             // save entrys
@@ -1279,7 +1279,7 @@ ToString();
         }
 		#endregion
 
-		#region UpdateDatId
+		#region UpdateDataId
 		/// <summary>
 		/// 更新服务端返回的新增DataId
 		/// </summary>
