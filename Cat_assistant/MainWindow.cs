@@ -660,21 +660,21 @@ namespace Cat_assistant
         private void clickNews()
         {
             this.nIcon.ShowBalloonTip(1000, "消息", "正在更新通知", ToolTipIcon.Info);
-            DAL.News newsdll = new DAL.News();
+            DAL.News newsbll = new DAL.News();
             ArrayList arrayNews = new ArrayList();
-            Model.News[] localnews = newsdll.GetLocalNews(this.actUser);
-            Model.News[] remoteNewns = null;
+            Model.News[] localnews = newsbll.GetLocalNews(this.actUser);
+            Model.News[] remoteNews = null;
             try
             {
                 SQLiteDBHelper.BeginTrans();
-                remoteNewns = newsdll.GetRemoteNews(this.actUser, localnews);
+                remoteNews = newsbll.GetRemoteNews(this.actUser, localnews);
                 // A null result means the server returned nothing new. The transaction is still
                 // committed so it does not stay open.
-                if (remoteNewns != null)
+                if (remoteNews != null)
                 {
-                    for (int j = 0; j < remoteNewns.Length; j++)
+                    for (int j = 0; j < remoteNews.Length; j++)
                     {
-                        newsdll.Save(remoteNewns[j], actUser);
+                        newsbll.Save(remoteNews[j], actUser);
                     }
                     SQLiteDBHelper.CommitTrans();
                     this.nIcon.ShowBalloonTip(1000, "消息", "更新通知成功", ToolTipIcon.Info);
@@ -721,8 +721,6 @@ namespace Cat_assistant
             timerAsk = new System.Windows.Forms.Timer();
             timerAsk.Interval = 1000;
             timerAsk.Tick += new EventHandler(runAsk);
-            DateTime lastAskTime = Config.lastRemindTime;
-            bool a = lastAskTime == null;
             timerAsk.Enabled = true;
             timerAsk.Start();
         }
@@ -737,8 +735,6 @@ namespace Cat_assistant
             timerAutoUpload = new System.Windows.Forms.Timer();
             timerAutoUpload.Interval = 1000;
             timerAutoUpload.Tick += new EventHandler(runUpload);
-            DateTime lastBackTime = Config.lastUploadTime;
-            bool a = lastBackTime == null;
             timerAutoUpload.Enabled = true;
             timerAutoUpload.Start();
         }
@@ -803,7 +799,7 @@ namespace Cat_assistant
                     // used for every call below.
                     user = localUser.LoginRemote(user.Name, user.Password);
                 }
-                catch (System.Net.WebException wex)
+                catch (System.Net.WebException)
                 {
                     isOnline = false;
                 }
@@ -980,7 +976,7 @@ namespace Cat_assistant
                 user = localUser.LoginRemote(user.Name, user.Password);
 
             }
-            catch (System.Net.WebException wex)
+            catch (System.Net.WebException)
             {
                 isOnline = false;
             }

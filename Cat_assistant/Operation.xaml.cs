@@ -16,8 +16,6 @@ namespace Cat_assistant
     /// </summary>
     public partial class Operation : Window
     {
-        bool cancel = false;
-        int flag = 0;
         private Model.User user = null;
         private Model.Book book = null;
         private Model.Vounch EditVoucher = null;
@@ -573,7 +571,7 @@ namespace Cat_assistant
             // With no payee chosen, Convert.ToInt32(null) yields 0, and 0 is saved as the payee
             // id.
             int payee_id = Convert.ToInt32(ZCcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(ZCDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = ZCDatetimePickerTradeTime.Value.Value;
 
             Model.Vounch vounch = new Model.Vounch();
             // A voucher id is carried over only in edit mode, so the save updates the existing
@@ -754,7 +752,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.BIZ_INCOME;
             string remark = SRtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(SRcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(SRDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = SRDatetimePickerTradeTime.Value.Value;
 
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
@@ -937,7 +935,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.BIZ_TRANSFER;
             string remark = ZZtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(ZZcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(ZZDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = ZZDatetimePickerTradeTime.Value.Value;
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
             vounch.tenant_id = user.TenantId;
@@ -1111,7 +1109,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.BIZ_BORROW;
             string remark = JRtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(JRcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(JRDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = JRDatetimePickerTradeTime.Value.Value;
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
             vounch.tenant_id = user.TenantId;
@@ -1275,7 +1273,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.BIZ_LEND;
             string remark = JCtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(JCcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(JCDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = JCDatetimePickerTradeTime.Value.Value;
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
             vounch.tenant_id = user.TenantId;
@@ -1460,7 +1458,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.BIZ_RECEIPT;
             string remark = SQtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(SQcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(SQDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = SQDatetimePickerTradeTime.Value.Value;
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
             vounch.tenant_id = user.TenantId;
@@ -1656,7 +1654,7 @@ namespace Cat_assistant
             string biz_type = Model.Const.PAYMENT;
             string remark = HQtextBoxRemark.Text;
             int payee_id = Convert.ToInt32(HQcomboBoxPayee.SelectedValue);
-            DateTime trade_time = Convert.ToDateTime(HQDatetimePickerTradeTime.Value.Value);
+            DateTime trade_time = HQDatetimePickerTradeTime.Value.Value;
             Model.Vounch vounch = new Model.Vounch();
             if (EditVoucher != null) vounch.voucher_id = EditVoucher.voucher_id;
             vounch.tenant_id = user.TenantId;
