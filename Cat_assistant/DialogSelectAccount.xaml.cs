@@ -9,15 +9,15 @@ namespace Cat_assistant
     /// </summary>
     public partial class DialogSelectAccount : Window, IComponentConnector
     {
-        private string subject_rate = string.Empty;
+        private string subject_cate = string.Empty;
         private string account_type = string.Empty;
         private Model.User user = null;
         private Model.Book book = null;
         ComboBox cb = null;
 
-        public DialogSelectAccount(Model.User user, Model.Book book, string subject_rate,string accountType,ComboBox cb)
+        public DialogSelectAccount(Model.User user, Model.Book book, string subject_cate,string accountType,ComboBox cb)
         {
-            this.subject_rate = subject_rate;
+            this.subject_cate = subject_cate;
             this.account_type = accountType;
             this.user = user;
             this.book = book;
@@ -31,7 +31,7 @@ namespace Cat_assistant
         private void initComboBox()
         {
             DAL.Subject dalSubject = new DAL.Subject();
-            Model.Subject[] subjects = dalSubject.GetSubjectType(this.user, this.book, this.subject_rate, "1", null, this.account_type);
+            Model.Subject[] subjects = dalSubject.GetSubjectType(this.user, this.book, this.subject_cate, "1", null, this.account_type);
             this.comboBoxAccount.ItemsSource = subjects;
             // Values are Subject_id, which buttonSubmit_Click copies into the caller's drop-down,
             // so that box must key its items the same way.

@@ -54,7 +54,7 @@ namespace Cat_assistant {
                 configDAL.initConfig();
                 initWebProxy();
                 Model.User[] userList = new DAL.User().GetUsers();
-                this.users2 = userList;
+                this.localUsers = userList;
                 users = new ArrayList();
                 usersHash = new Hashtable();
                 if (userList != null && userList.Length > 0) {
@@ -144,11 +144,11 @@ namespace Cat_assistant {
             Boolean isConn = true;
             try {
                 Boolean loginLocalUser = true;
-                this.users2 = new DAL.User().GetUsers();
-                if (Model.Config.savePwd && password == savePwdString && this.users2 != null && this.users2.Length > 0) {
-                    for (Int32 i = 0; i < this.users2.Length; i++) {
-                        if (this.users2[i].Name.Equals(username)) {
-                            password = this.users2[i].Password;
+                this.localUsers = new DAL.User().GetUsers();
+                if (Model.Config.savePwd && password == savePwdString && this.localUsers != null && this.localUsers.Length > 0) {
+                    for (Int32 i = 0; i < this.localUsers.Length; i++) {
+                        if (this.localUsers[i].Name.Equals(username)) {
+                            password = this.localUsers[i].Password;
                             loginLocalUser = false;
                             break;
                         }
@@ -253,7 +253,7 @@ namespace Cat_assistant {
                     }
                 }
                 if (ModelUser == null) {
-                    if (userDAL.IsLocalUser(username, users2)) {
+                    if (userDAL.IsLocalUser(username, localUsers)) {
                         ModelUser = userDAL.Login(username, password);
                         if (ModelUser == null) {
                             Dispatcher.BeginInvoke(new OneArgDelegate(this.msg), new string[] { "用户密码错误" });
@@ -384,7 +384,7 @@ namespace Cat_assistant {
 
         private Hashtable usersHash = null;
 
-        private Model.User[] users2 = null;
+        private Model.User[] localUsers = null;
 
         public Model.ConfigRemote remote = null;
 
