@@ -762,7 +762,6 @@ namespace Cat_assistant
                 // then shows the whole days since the last reminder, here 3.
                 if (Model.Config.lastRemindTime.AddDays(Convert.ToDouble(Model.Config.remindTime)) <= DateTime.Now)
                 {
-                    int c = (DateTime.Now - Model.Config.lastRemindTime.AddDays(Convert.ToDouble(Model.Config.remindTime))).Days;
                     this.nIcon.ShowBalloonTip(5000, "记账提醒", "您已经" + (DateTime.Now - Model.Config.lastRemindTime).Days + "天没记账了！", ToolTipIcon.Info);
                     DAL.Config configdal = new DAL.Config();
                     // Recording the reminder time stops the next tick, one second later, from

@@ -140,7 +140,7 @@ namespace Cat_assistant
             // With no selection, SelectedValue is null and Convert.ToInt32 yields 0.
             Model.Config.remindTime = Convert.ToInt32(comboBoxAutoMsgDate.SelectedValue);
             //uploadConfig
-            Model.Config.autoUpload = radioButtonUploadYes.IsChecked.Value ? true : false;
+            Model.Config.autoUpload = radioButtonUploadYes.IsChecked.Value;
             Model.Config.autoState = Convert.ToInt32(comboBoxAutoUploadDate.SelectedValue);
             Model.Config.uploadTime = Convert.ToInt32(comboBoxAutoUploadTime.SelectedValue);
         }
@@ -454,9 +454,9 @@ namespace Cat_assistant
         /// </summary>
         private void msg(string msg)
         {
-            msg veiw = new msg(msg);
-            veiw.Owner = this;
-            veiw.ShowDialog();
+            msg win = new msg(msg);
+            win.Owner = this;
+            win.ShowDialog();
         }
 
         /// <summary>
