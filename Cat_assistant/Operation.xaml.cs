@@ -2061,7 +2061,6 @@ namespace Cat_assistant
                 Border b = (Border)((Canvas)s.Parent).Parent;
                 Grid g = (Grid)b.Parent;
                 Label lb = (Label)GetGridControl(g, 0, 0);
-                int voucherId = Convert.ToInt32(lb.Content);
                 DAL.Vounch vounch = new DAL.Vounch();
                 // The list is reloaded after the delete so the removed row disappears.
                 vounch.Delete(lb.Content.ToString());
@@ -2146,7 +2145,7 @@ namespace Cat_assistant
             return null;
         }
 
-        private void SetAccount(String subject_cate, ComboBox txtBox, ComboBox comboLXType, Label LabelLXType, string account_type)
+        private void SetAccount(String subject_cate, ComboBox comboAccount, ComboBox comboLXType, Label LabelLXType, string account_type)
         {
             DAL.Subject dALSubject = new DAL.Subject();
             Model.Subject[] subjects4 = dALSubject.GetSubjectType(user, book, subject_cate, "1", null, account_type);
@@ -2154,7 +2153,7 @@ namespace Cat_assistant
             {
                 // The first matching account is selected. When it has an interest subject, the
                 // interest type controls are hidden, because the category is fixed.
-                txtBox.SelectedValue = subjects4[0].subject_id.ToString();
+                comboAccount.SelectedValue = subjects4[0].subject_id.ToString();
                 if (comboLXType != null && subjects4[0].co_subject_id != 0)
                 {
                     comboLXType.SelectedValue = subjects4[0].co_subject_id;
